@@ -1012,7 +1012,6 @@ namespace ScheduleMaker
 			{
 				objSched = new Schedule(txtName.Text);
 				objScheduleColl.Add(txtName.Text, objSched);
-				lstSchedules.Items.Add(txtName.Text);
 			}
 			else
 			{
@@ -1065,6 +1064,10 @@ namespace ScheduleMaker
 			}
 				
 			objSched.Notes = txtNotes.Text;
+			// Listed only once stored: adding to the sorted list can raise SelectedIndexChanged,
+			// which fills the fields with the selected schedule.
+			if (m_cAddEditDelStatus == 'a')
+				lstSchedules.Items.Add(txtName.Text);
 
 			if (lstSchedules.SelectedItems.Count == 0)
 				ClearFields();
@@ -1437,9 +1440,8 @@ namespace ScheduleMaker
 
 			txtPassWord.Text = objSched.PassWord;
 			txtPhone.Text = objSched.PhoneNumber;
-			// Sets the picker through its text, using the stored date and time converted to a
-			// string.
-			dtpStart.Text = Convert.ToString(objSched.StartTime);
+			// Sets the picker from the stored date and time itself.
+			dtpStart.Value = objSched.StartTime;
 
 			for (int i = 0; i < 7; i++)
 			{
