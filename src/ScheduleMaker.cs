@@ -969,10 +969,9 @@ namespace ScheduleMaker
 			string szMessage;
 			int iDayCount = 0;
 
-			if (m_cAddEditDelStatus == 'a')
+			if (m_cAddEditDelStatus == 'a' || txtName.Text != m_szScheduleNameSaved)
 			{			
-				// The name must be unique only when adding. An edit that renames onto an existing
-				// name is not checked here.
+				// The name must be unique when adding, and when an edit renames the schedule.
 				foreach (DictionaryEntry objDictEntry in objScheduleColl)
 				{
 					objSched = (Schedule) objDictEntry.Value;
@@ -1360,8 +1359,8 @@ namespace ScheduleMaker
 				{
 					case 0:
 						rdbEvery.Checked = true;
-						updEvery.Value = m_iValueEverySaved;
 						cboEvery.SelectedIndex = m_iUnitEverySaved;
+						updEvery.Value = m_iValueEverySaved;
 						break;
 
 					case 1:
@@ -1612,21 +1611,23 @@ namespace ScheduleMaker
 			if (objSched.RepeatType == 0)
 			{
 				rdbEvery.Checked = true;
-				updEvery.Value = objSched.UpDownRepeat;
 				cboEvery.SelectedIndex = objSched.ComboUnits;
+				updEvery.Value = objSched.UpDownRepeat;
 			}
 			else
 				rdbDay.Checked = true;
 
 			txtPassWord.Text = objSched.PassWord;
 			txtPhone.Text = objSched.PhoneNumber;
+			dtpStart.Value = objSched.StartTime;
 
+			// Shows the schedule's own days: each box is set or cleared.
 			for (int i = 0; i < 7; i++)
 			{
-				// Only sets boxes, never clears them. A caller must clear the checkboxes first if
-				// the old state matters.
 				if (objSched.GetDay(i) == 1)
 					chkDays[i].Checked = true;
+				else
+					chkDays[i].Checked = false;
 			}
 
 			txtNotes.Text = objSched.Notes;

@@ -81,7 +81,7 @@ namespace ScheduleMaker.Tests
 				ArrayList aOpen = new ArrayList(Application.OpenForms);
 				foreach (Form dialog in aOpen)
 				{
-					if (dialog != form && dialog.Visible)
+					if (!(dialog is ScheduleMaker) && dialog.Visible)
 					{
 						timer.Stop();
 						szTitle = dialog.Text;
@@ -91,8 +91,14 @@ namespace ScheduleMaker.Tests
 				}
 			};
 			timer.Start();
-			click();
-			timer.Stop();
+			try
+			{
+				click();
+			}
+			finally
+			{
+				timer.Stop();
+			}
 			return szTitle;
 		}
 
