@@ -47,6 +47,7 @@ namespace ScheduleMaker
 		private System.Windows.Forms.Button btnExit;
 		private System.Windows.Forms.Button btnCancel;
 		private System.Windows.Forms.Button btnEdit;
+		private System.Windows.Forms.Button btnBrowse;
 		private System.Windows.Forms.CheckBox[] chkDays;
 		private System.Windows.Forms.Label lblSchedName;
 		private System.Windows.Forms.Label lblDateTimeLab;
@@ -142,6 +143,7 @@ namespace ScheduleMaker
 			this.btnExit = new System.Windows.Forms.Button();
 			this.btnCancel = new System.Windows.Forms.Button();
 			this.btnEdit = new System.Windows.Forms.Button();
+			this.btnBrowse = new System.Windows.Forms.Button();
 			this.label1 = new System.Windows.Forms.Label();
 			this.grpScheduleOptions.SuspendLayout();
 			this.grpNotes.SuspendLayout();
@@ -444,6 +446,14 @@ namespace ScheduleMaker
 			this.btnEdit.Text = "Edit";
 			this.btnEdit.Click += new System.EventHandler(this.btnEdit_Click);
 			// 
+			// btnBrowse
+			// 
+			this.btnBrowse.Location = new System.Drawing.Point(181, 4);
+			this.btnBrowse.Name = "btnBrowse";
+			this.btnBrowse.TabIndex = 33;
+			this.btnBrowse.Text = "Browse";
+			this.btnBrowse.Click += new System.EventHandler(this.btnBrowse_Click);
+			// 
 			// label1
 			// 
 			this.label1.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
@@ -459,6 +469,7 @@ namespace ScheduleMaker
 			this.ClientSize = new System.Drawing.Size(618, 399);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
 																		  this.btnEdit,
+																		  this.btnBrowse,
 																		  this.btnCancel,
 																		  this.btnExit,
 																		  this.btnCreate,
