@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using NUnit.Framework;
 
 namespace ScheduleMaker.Tests
@@ -12,9 +13,20 @@ namespace ScheduleMaker.Tests
 	{
 		protected ScheduleMaker form;
 
+		protected static string ProgramFolder
+		{
+			get { return Path.GetDirectoryName(Application.ExecutablePath); }
+		}
+
 		protected static string XmlPath
 		{
-			get { return Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "ScheduleMaker.xml"); }
+			get { return Path.Combine(ProgramFolder, "ScheduleMaker.xml"); }
+		}
+
+		// As on a machine where the program never ran: the data folder is the program folder.
+		protected static void ForgetDataFolder()
+		{
+			Registry.LocalMachine.DeleteSubKeyTree(@"Software\Garlavia", false);
 		}
 
 		[TearDown]
