@@ -77,6 +77,8 @@ namespace ScheduleMaker
 		
 		int iTotMin = 0;
 
+		bool m_bXmlReadFailed = false;
+
 
 		public ScheduleMaker()
 		{
@@ -104,9 +106,10 @@ namespace ScheduleMaker
 
 			// Settings and the schedule list are written whenever the form is disposed, including
 			// when disposing is false. SaveXmlIni overwrites ScheduleMaker.xml in the program
-			// folder.
+			// folder, unless that file could not be read whole at start.
 			SaveRegSettings();
-			SaveXmlIni();
+			if (!m_bXmlReadFailed)
+				SaveXmlIni();
 			base.Dispose( disposing );
 		}
 
@@ -516,7 +519,15 @@ namespace ScheduleMaker
 			RegistryKey KeyDirectory;
 
 			//Look in the Software Key
-			LocMach=Registry.LocalMachine.OpenSubKey("Software");
+			try
+			{
+				LocMach=Registry.LocalMachine.OpenSubKey("Software");
+			}
+			catch (System.Security.SecurityException)
+			{
+				m_szDataPath = m_szProgPath;
+				return false;
+			}
 
 			//Look in the Garlavia Key
 			KeyGarlavia = LocMach.OpenSubKey("Garlavia");
@@ -565,7 +576,15 @@ namespace ScheduleMaker
 			RegistryKey KeyDirectory;
 
 			//Read in the software to edit
-			LocMach=Registry.LocalMachine.OpenSubKey("Software", true);
+			try
+			{
+				LocMach=Registry.LocalMachine.OpenSubKey("Software", true);
+			}
+			catch (System.Security.SecurityException)
+			{
+				// A user without the rights to the machine key keeps the data folder unsaved.
+				return false;
+			}
 			if (LocMach == null) 
 			{
 				return false;
@@ -704,10 +723,10 @@ namespace ScheduleMaker
 
 								case "name":
 									String szName = objXMLReader.Value;
-									lstSchedules.Items.Add(szName);	
 									objSched = new Schedule(szName);
 									objSched.ScheduleName = szName;
 									objScheduleColl.Add(szName, objSched);
+									lstSchedules.Items.Add(szName);	
 									break;
 
 								case "reptype":
@@ -781,9 +800,17 @@ namespace ScheduleMaker
 
 				objXMLReader.Close();
 			}
+			catch (FileNotFoundException)
+			{
+				// No schedule file yet: the list starts empty.
+				return;
+			}
 			catch
 			{
-				return;
+				// A file that cannot be read whole is reported by Schedule_Load and kept as it is.
+				objXMLReader.Close();
+				m_bXmlReadFailed = true;
+				throw;
 			}
 		    
 			lstSchedules.Sorted = true;
@@ -997,6 +1024,14 @@ namespace ScheduleMaker
 				}
 			}
 			
+			if (txtName.Text.Length < 1)
+			{
+				szMessage = "The Schedule Name must be at least 1 character in Length\n";
+				szMessage += "Please Enter a Schedule Name with at least 1 character.";
+				MessageBox.Show(szMessage, "Schedule Name", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
+
 			if (txtPhone.Text.Length < 1)
 			{
 				szMessage = "The Phone Number must be at least 1 character in Length\n";

@@ -38,6 +38,19 @@ namespace ScheduleMaker.Tests
 		}
 
 		[Test]
+		public void AFileThatCannotBeReadWholeIsReportedAndKeptOnExit()
+		{
+			WriteXml(ScheduleXml("Alpha", 0, 30, 0, "555", 10, 0, "0100000", "NULL"),
+				ScheduleXml("Alpha", 1, 1, 1, "777", 8, 15, "1000000", "NULL"),
+				ScheduleXml("Zeta", 1, 1, 1, "999", 9, 0, "1000000", "NULL"));
+			string szXml = System.IO.File.ReadAllText(XmlPath);
+			Assert.IsNotNull(Answer("OK", Open));
+			CollectionAssert.AreEqual(new[] { "Alpha" }, List.Items);
+			Click("btnExit");
+			Assert.AreEqual(szXml, System.IO.File.ReadAllText(XmlPath));
+		}
+
+		[Test]
 		public void IntervalUnitsBoundTheValueAndOncePerDayTurnsOnTheDays()
 		{
 			Open();

@@ -62,12 +62,15 @@ namespace ScheduleMaker.Tests
 		}
 
 		[Test]
-		public void AcceptRefusesATakenNameNoPhoneAndNoDay()
+		public void AcceptRefusesATakenOrEmptyNameNoPhoneAndNoDay()
 		{
 			Click("btnAdd");
 			Get<TextBox>("txtName").Text = "Alpha";
 			Get<TextBox>("txtPhone").Text = "1";
 			Day(DaysOfTheWeek.Friday).Checked = true;
+			Assert.AreEqual("Schedule Name", Answer("OK", () => Click("btnAccept")));
+
+			Get<TextBox>("txtName").Text = "";
 			Assert.AreEqual("Schedule Name", Answer("OK", () => Click("btnAccept")));
 
 			Get<TextBox>("txtName").Text = "Beta";
