@@ -1169,8 +1169,8 @@ namespace ScheduleMaker
 			dlgSaveFile.InitialDirectory = m_szDataPath;
 
 			Schedule objSchedSelected;
-			System.DateTime datMinTime;
-			System.DateTime datMaxTime;
+			System.DateTime datScanTime;
+			System.DateTime datEarliestStart;
 			int iTotalRecords = 0;
 			int iRecordIndex;
 			int iFilterId;
@@ -1203,7 +1203,7 @@ namespace ScheduleMaker
 
 			// Sentinel that is later than any start time, so the first selected schedule always
 			// replaces it.
-			datMaxTime = new DateTime(2999, 12, 31);
+			datEarliestStart = new DateTime(2999, 12, 31);
 			iTotalRecords = 0;
 
 			foreach (DictionaryEntry objDictEntry2 in objScheduleColl)
@@ -1263,15 +1263,15 @@ namespace ScheduleMaker
 
 				// Keeps the earliest start time among the selected schedules. The export scan
 				// begins at that time.
-				if (objSchedSelected.SelectedIndex && objSchedSelected.StartTime < datMaxTime)
+				if (objSchedSelected.SelectedIndex && objSchedSelected.StartTime < datEarliestStart)
 				{
-					datMaxTime = objSchedSelected.StartTime;
+					datEarliestStart = objSchedSelected.StartTime;
 				}
 			}
 
 			// Removes the seconds so the scan lands exactly on whole minutes.
-			datMaxTime = datMaxTime.AddSeconds(-datMaxTime.Second);
-			datMinTime = datMaxTime.AddMinutes(MinutesPerDay - (MinutesPerHour*datMaxTime.Hour + datMaxTime.Minute) - 1);
+			datEarliestStart = datEarliestStart.AddSeconds(-datEarliestStart.Second);
+			datScanTime = datEarliestStart.AddMinutes(MinutesPerDay - (MinutesPerHour*datEarliestStart.Hour + datEarliestStart.Minute) - 1);
 
 			FileStream objDBStream = new FileStream(m_szFileName, FileMode.Create);
 			StreamWriter objDBWriter = new StreamWriter(objDBStream);
@@ -1290,7 +1290,7 @@ namespace ScheduleMaker
 				// 23:59 of that day, and repeats the scan for each of the seven weekdays. A
 				// schedule whose start is before the earliest start cannot be reached, and slots
 				// past midnight are never written.
-				for (datMinTime = datMaxTime; datMinTime <= datMaxTime.AddMinutes(MinutesPerDay - (MinutesPerHour*datMaxTime.Hour + datMaxTime.Minute) - 1); datMinTime = datMinTime.AddMinutes(1))
+				for (datScanTime = datEarliestStart; datScanTime <= datEarliestStart.AddMinutes(MinutesPerDay - (MinutesPerHour*datEarliestStart.Hour + datEarliestStart.Minute) - 1); datScanTime = datScanTime.AddMinutes(1))
 				{
 					foreach (DictionaryEntry objDictEntry in objScheduleColl)
 					{
@@ -1301,7 +1301,7 @@ namespace ScheduleMaker
 							// Compares the minute and the schedule's next due time as formatted
 							// strings. Both carry today's date with seconds removed, so equal text
 							// means the same minute.
-							if (datMinTime.ToString() == objSchedSelected.TotalTime.ToString())
+							if (datScanTime.ToString() == objSchedSelected.TotalTime.ToString())
 							{
 								String szRecord;
 								// Record numbers run from 1 across all days and schedules, in the
@@ -1311,13 +1311,13 @@ namespace ScheduleMaker
 								// The key is the day digit followed by HHmm. For example, Tuesday
 								// 09:05 gives "20905".
 								szRecord += iIndex.ToString();
-								szRecord += datMinTime.Hour.ToString().PadLeft(2, '0');
-								szRecord += datMinTime.Minute.ToString().PadLeft(2, '0') + "|";
+								szRecord += datScanTime.Hour.ToString().PadLeft(2, '0');
+								szRecord += datScanTime.Minute.ToString().PadLeft(2, '0') + "|";
 								szRecord += objSchedSelected.PhoneNumber + "|";
 								szRecord += objSchedSelected.PassWord + "|";
 								szRecord += (DaysOfTheWeek)iIndex + "|";
-								szRecord += datMinTime.Hour.ToString().PadLeft(2, '0') + ":";
-								szRecord += datMinTime.Minute.ToString().PadLeft(2, '0') + "|";
+								szRecord += datScanTime.Hour.ToString().PadLeft(2, '0') + ":";
+								szRecord += datScanTime.Minute.ToString().PadLeft(2, '0') + "|";
 								// An empty notes field is written as a single NUL character rather
 								// than as nothing.
 								if (objSchedSelected.Notes.Length == 0)
