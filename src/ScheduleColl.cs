@@ -26,8 +26,7 @@ namespace ScheduleMaker
 			{
 				// A missing name gives null here rather than throwing, so callers must check the
 				// result.
-				Schedule objSchedule = (Schedule)Dictionary[szScheduleName];
-				return objSchedule;
+				return (Schedule)Dictionary[szScheduleName];
 			}
 			}
 

@@ -689,8 +689,7 @@ namespace ScheduleMaker
 
 		private void ReadXmlIni()
 		{
-			XmlTextReader objXMLReader = null;
-			objXMLReader = new XmlTextReader(m_szProgPath + @"\ScheduleMaker.xml");
+			XmlTextReader objXMLReader = new XmlTextReader(m_szProgPath + @"\ScheduleMaker.xml");
 			objXMLReader.XmlResolver = null;
 	
 			
@@ -1095,7 +1094,7 @@ namespace ScheduleMaker
 
 			objSched.PassWord = txtPassWord.Text;
 			objSched.PhoneNumber = txtPhone.Text;
-			objSched.StartTime = Convert.ToDateTime(dtpStart.Value);
+			objSched.StartTime = dtpStart.Value;
 			// Seconds are dropped so the start time falls on a whole minute. Export matching
 			// depends on this.
 			objSched.StartTime = objSched.StartTime.AddSeconds(-objSched.StartTime.Second);
@@ -1172,7 +1171,6 @@ namespace ScheduleMaker
 			System.DateTime datScanTime;
 			System.DateTime datEarliestStart;
 			int iTotalRecords = 0;
-			int iRecordIndex;
 			int iFilterId;
 
 			if (dlgSaveFile.ShowDialog() == DialogResult.OK)
@@ -1306,8 +1304,7 @@ namespace ScheduleMaker
 								String szRecord;
 								// Record numbers run from 1 across all days and schedules, in the
 								// order the records are written.
-								iRecordIndex = iFilterId;
-								szRecord = Convert.ToString(iRecordIndex) + "|";
+								szRecord = Convert.ToString(iFilterId) + "|";
 								// The key is the day digit followed by HHmm. For example, Tuesday
 								// 09:05 gives "20905".
 								szRecord += iIndex.ToString();
