@@ -47,8 +47,8 @@ namespace ScheduleMaker
 		}
 
 		/// <summary>
-		/// Holds the schedule's duration as a DateTime rather than a TimeSpan, so readers must take
-		/// the length from its time-of-day part.
+		/// The schedule's next due time while Create scans a day; it starts at StartTime and is set
+		/// back to it before each weekday.
 		/// </summary>
 		public DateTime TotalTime
 		{					
